@@ -38,6 +38,7 @@ namespace DalriZo
 
         public static void ResetAnimation()
         {
+            AnimationAngle = 0;
         }
 
         public static void UpdateAnimation()

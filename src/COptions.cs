@@ -1,0 +1,8 @@
+namespace DalriZo
+{
+    class COptions
+    {
+        public bool VibrationEnabled = true;
+        public bool CursorAnimationEnabled = true;
+    }
+}
