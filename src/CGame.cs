@@ -51,11 +51,19 @@ namespace DalriZo
         protected override void Update(GameTime gameTime)
         {
             Input.Update();
+            UpdateFrame();
+            base.Update(gameTime);
+        }
+
+        /// <summary>
+        /// Everything of a frame that acts on this frame's input.
+        /// </summary>
+        public void UpdateFrame()
+        {
             Globals.IsTrial = Guide.IsTrialMode;
             Vibration.Update();
             Gameplay.Update();
             Globals.Menu.Update();
-            base.Update(gameTime);
         }
 
         protected override void Draw(GameTime gameTime)

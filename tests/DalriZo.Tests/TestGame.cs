@@ -78,10 +78,7 @@ namespace DalriZo.Tests
         {
             Input.PreviousPressedState = Input.PressedState;
             Input.PressedState = pressed ?? new CPressedState();
-            Globals.IsTrial = Guide.IsTrialMode;
-            Vibration.Update();
-            Gameplay.Update();
-            Globals.Menu.Update();
+            Game.UpdateFrame();
         }
 
         public static void Frames(int count)
