@@ -11,7 +11,7 @@ namespace DalriZo
     class CMenu
     {
         public EMenus CurrentMenu = EMenus.NoMenu;
-        public int SelectedIndex;
+        int SelectedIndex;
 
         public void LoadMainMenu()
         {
