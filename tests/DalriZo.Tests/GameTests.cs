@@ -103,7 +103,8 @@ namespace DalriZo.Tests
                 Cursor.GoToPile(i % 2 == 0 ? 1 : 0);
                 TestGame.Press(b => b.SelectCard = true);
                 Cursor.GoToPile(i % 2 == 0 ? 0 : 1);
-                TestGame.Press(b => b.SelectCard = true);
+                // Enter selects a card and a menu item at once.
+                TestGame.Press(b => b.SelectCard = b.MenuSelect = true);
                 if (Globals.Menu.CurrentMenu == EMenus.NoMenu)
                 {
                     TestGame.Frames(60);
