@@ -13,7 +13,13 @@ namespace DalriZo
         {
             if (Globals.Options.VibrationEnabled == true)
             {
-                // A new vibration replaces any running one and restarts the countdown.
+                // A new vibration replaces any running one, stopping it on its own pad first,
+                // and restarts the countdown.
+                if (FramesRemaining >= 0)
+                {
+                    GamePad.SetVibration(UsedPlayerIndex, 0, 0);
+                }
+
                 FramesRemaining = FramesLength;
 
                 // The index is kept so Update stops the same pad even if another pad is used
