@@ -1,3 +1,4 @@
+using System;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
@@ -44,10 +45,10 @@ namespace DalriZo
         public static void UpdateAnimation()
         {
             // Adds pi/20 per frame, so one full turn of the animation takes 40 frames.
-            AnimationAngle += 0.15707963267948966;
-            if (AnimationAngle > 6.283185307179586)
+            AnimationAngle += Math.PI / 20;
+            if (AnimationAngle > Math.PI * 2)
             {
-                AnimationAngle -= 6.283185307179586;
+                AnimationAngle -= Math.PI * 2;
             }
         }
 
