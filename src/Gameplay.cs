@@ -250,7 +250,7 @@ namespace DalriZo
 				y += (float)(Math.Sin(Cursor.AnimationAngle) * 5.0);
 			}
 			
-			mySpriteBatch.Draw(Textures.Cursor, new Vector2(x, y), (Cursor.ValidMovement ? new Color(255, 0, 0) : Color.White));
+			mySpriteBatch.Draw(Textures.Cursor, new Vector2(x, y), (Cursor.ValidMovement ? Color.Red : Color.White));
 		}
 		
 		public static void DrawCard(SpriteBatch mySpriteBatch, CGameCard card, int x, int y)
