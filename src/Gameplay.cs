@@ -186,7 +186,6 @@ namespace DalriZo
 		public static int GetCardInPileY(int pileIndex, int cardIndex)
 		{
 			int y = GetPileY(pileIndex);
-			List<CGameCard> pile = Piles[pileIndex];
 			
 			for (int i = 0; i <= cardIndex; i++)
 			{
@@ -837,7 +836,7 @@ namespace DalriZo
 				for (int cohorteIndex = 0, pileIndex = cards.Count - 1; cohorteIndex <= cards.Count - 1; cohorteIndex++, pileIndex--)
 				{
 					List<CGameCard> cardsToMove = new List<CGameCard>(new CGameCard[] {cards[cohorteIndex]});
-					StartMovement(cardsToMove, ECardLocation.Pile, pileIndex, (int?)PopulatingPilesCardIndex, false);	
+					StartMovement(cardsToMove, ECardLocation.Pile, pileIndex, PopulatingPilesCardIndex, false);	
 				}
 				
 				if (cards.Count > 0)
