@@ -72,7 +72,7 @@ namespace DalriZo
 			}
 			
 			List<CGameCard>[] stock = new List<CGameCard>[13];
-			for (int clubsDiamondsHeartsSpades = 0, randomList = 0; clubsDiamondsHeartsSpades < OriginalCards.Count; clubsDiamondsHeartsSpades++)
+			for (int cardIndex = 0, randomList = 0; cardIndex < OriginalCards.Count; cardIndex++)
 			{
 				if (stock[randomList] == null)
 				{
