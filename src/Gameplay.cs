@@ -114,9 +114,9 @@ namespace DalriZo
 			}
 			
 			Stock = new List<CGameCard>();
-			// Reads the lists back to front and interleaves them, so the last four entries of
-			// Stock are element 0 of lists 9 to 12. Dealing takes cards from the end, so each
-			// list's index 0 (where kings were moved) is dealt last and lands on top of its pile.
+			// Reads the lists back to front and interleaves them, so the last 13 entries of
+			// Stock are element 0 of lists 0 to 12. Dealing takes cards from the end, so each
+			// list's index 0 (where kings were moved) is dealt first and lands at the bottom of its pile.
 			// Relies on every list having as many cards as stock[0].
 			for (int i = stock[0].Count - 1; i >= 0; i--)
 			{
@@ -831,7 +831,7 @@ namespace DalriZo
 				}
 				cards.Reverse();
 
-				// After the reverse, the card that was last in Stock goes to pile 12, and lower
+				// After the reverse, the card that was last in Stock goes to pile 0, and higher
 				// piles get cards from further back in the stock.
 				for (int cohorteIndex = 0, pileIndex = cards.Count - 1; cohorteIndex <= cards.Count - 1; cohorteIndex++, pileIndex--)
 				{
